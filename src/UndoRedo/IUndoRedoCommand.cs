@@ -1,0 +1,8 @@
+namespace Jalmenex.Common.Tools.UndoRedo
+{
+    public interface IUndoRedoCommand
+    {
+        bool Execute();
+        bool UnExecute();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalmenex.Common.Tools.UndoRedo
+{
+    public interface IUndoRedoCommandGroup : IUndoRedoCommand
+    {
+        void AddCommand(IUndoRedoCommand command);
+        int GetCommandCount();
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using Jalmenex.Common.Tools.UndoRedo;
+using Xunit;
+using SerializationHelper = Jalmenex.Common.Tools.Serialization.Serialization;
+
+namespace Jalmenex.Common.Tools.Tests
+{
+    [Collection(LogCapture.Name)]
+    public class LoggedErrorTests
+    {
+        public class Locked
+        {
+            public string Name { get { return "locked"; } set { throw new InvalidOperationException("read only"); } }
+        }
+
+        [Fact]
+        public void PropertyCommandLogsSetterFailureWithMethodName()
+        {
+            var log = LogCapture.Configure("${level}|${logger}|${event-properties:MethodName}|${message}");
+            var command = new UndoRedoPropertyChangedCommand(new Locked(), new PropertyState("Name", "other"));
+
+            Assert.True(command.Execute());
+            Assert.Single(log.Logs);
+            Assert.StartsWith("Error|" + typeof(UndoRedoPropertyChangedCommand) + "|Execute|", log.Logs[0]);
+            Assert.Contains("read only", log.Logs[0]);
+        }
+
+        [Fact]
+        public void DeserializeOfMalformedXmlLogsAndRethrows()
+        {
+            var log = LogCapture.Configure("${level}|${event-properties:MethodName}");
+
+            Assert.ThrowsAny<Exception>(() => SerializationHelper.Deserialize("<PropertyState", typeof(PropertyState), new Type[0]));
+            Assert.Equal(new[] { "Error|Deserialize" }, log.Logs);
+        }
+    }
+}
