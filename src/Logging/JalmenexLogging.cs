@@ -235,73 +235,73 @@ namespace Jalmenex.Common.Tools.Logging
         public static string LogDebugException(Type type, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Debug, methodName, parameters, ex);
+            return LogException(type, LogLevel.Debug, methodName, parameters, ex, additionalInfo);
         }
 
         public static string LogErrorException(Type type, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Error, methodName, parameters, ex);
+            return LogException(type, LogLevel.Error, methodName, parameters, ex, additionalInfo);
         }
 
         public static string LogFatalException(Type type, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Fatal, methodName, parameters, ex);
+            return LogException(type, LogLevel.Fatal, methodName, parameters, ex, additionalInfo);
         }
 
         public static string LogInfoException(Type type, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Info, methodName, parameters, ex);
+            return LogException(type, LogLevel.Info, methodName, parameters, ex, additionalInfo);
         }
 
         public static string LogOffException(Type type, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Off, methodName, parameters, ex);
+            return LogException(type, LogLevel.Off, methodName, parameters, ex, additionalInfo);
         }
 
         public static string LogTraceException(Type type, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Trace, methodName, parameters, ex);
+            return LogException(type, LogLevel.Trace, methodName, parameters, ex, additionalInfo);
         }
 
         public static string LogWarnException(Type type, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Warn, methodName, parameters, ex);
+            return LogException(type, LogLevel.Warn, methodName, parameters, ex, additionalInfo);
         }
 
         public static string LogDebugException(Type type, string methodName, string parameters, string message, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Debug, methodName, parameters, message, ex);
+            return LogException(type, LogLevel.Debug, methodName, parameters, message, ex, additionalInfo);
         }
 
         public static string LogErrorException(Type type, string methodName, string parameters, string message, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Error, methodName, parameters, message, ex);
+            return LogException(type, LogLevel.Error, methodName, parameters, message, ex, additionalInfo);
         }
 
         public static string LogFatalException(Type type, string methodName, string parameters, string message, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Fatal, methodName, parameters, message, ex);
+            return LogException(type, LogLevel.Fatal, methodName, parameters, message, ex, additionalInfo);
         }
 
         public static string LogInfoException(Type type, string methodName, string parameters, string message, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Info, methodName, parameters, message, ex);
+            return LogException(type, LogLevel.Info, methodName, parameters, message, ex, additionalInfo);
         }
 
         public static string LogOffException(Type type, string methodName, string parameters, string message, Exception ex,
             string additionalInfo = "")
         {
-            return LogException(type, LogLevel.Off, methodName, parameters, message, ex);
+            return LogException(type, LogLevel.Off, methodName, parameters, message, ex, additionalInfo);
         }
 
         public static string LogTraceException(Type type, string methodName, string parameters, string message, Exception ex,
