@@ -58,6 +58,11 @@ namespace Jalmenex.Common.Tools.WPFControls.WPFMessageBox
             ListBox = 2
         }
 
+        static WPFMessageBox()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(WPFMessageBox), new FrameworkPropertyMetadata(typeof(WPFMessageBox)));
+        }
+
         private WPFMessageBox(string text, MessageBoxType type, MessageBoxButton messageBoxButtons,
                              MessageBoxImage image, string additionalText, IEnumerable<object> additionalItems, string customYesName, string customNoName, Window container)
         {
