@@ -42,7 +42,8 @@ namespace Jalmenex.Common.Tools.Tests
         {
             var log = LogCapture.Configure(Layout);
             var ex = new IOException("link down");
-            string text = "Send failed: " + typeof(IOException) + Environment.NewLine + ex;
+            string exceptionText = typeof(IOException) + Environment.NewLine + ex;
+            string text = "Send failed: " + exceptionText;
             var withMessage = new Func<Type, string, string, string, Exception, string, string>[]
             {
                 JalmenexLogging.LogTraceException, JalmenexLogging.LogDebugException, JalmenexLogging.LogInfoException,
@@ -62,11 +63,11 @@ namespace Jalmenex.Common.Tools.Tests
             }
             foreach (var method in withoutMessage)
             {
-                Assert.Equal(text.Substring(13), method(typeof(LoggingTests), "Send", "port = 5", ex, "retry"));
+                Assert.Equal(exceptionText, method(typeof(LoggingTests), "Send", "port = 5", ex, "retry"));
             }
 
             var levels = new[] { "Trace", "Debug", "Info", "Warn", "Error", "Fatal" };
-            Assert.Equal(levels.Select(l => l + Prefix + text).Concat(levels.Select(l => l + Prefix + text.Substring(13))), log.Logs);
+            Assert.Equal(levels.Select(l => l + Prefix + text).Concat(levels.Select(l => l + Prefix + exceptionText)), log.Logs);
         }
 
         [Fact]
