@@ -50,9 +50,14 @@ namespace Jalmenex.Common.Tools.UndoRedo
                 {
                     _redoStack.Push(command);
                 }
+                else
+                {
+                    _undoStack.Push(command);
+                }
             }
             catch (Exception)
             {
+                _undoStack.Push(command);
             }
 
             RaiseCanUndoChanged();
@@ -71,9 +76,14 @@ namespace Jalmenex.Common.Tools.UndoRedo
                 {
                     _undoStack.Push(command);
                 }
+                else
+                {
+                    _redoStack.Push(command);
+                }
             }
             catch (Exception)
             {
+                _redoStack.Push(command);
             }
 
             RaiseCanUndoChanged();
@@ -153,6 +163,7 @@ namespace Jalmenex.Common.Tools.UndoRedo
         public void CancelLastAction()
         {
             _undoStack.Pop();
+            RaiseCanUndoChanged();
         }
     }
 }

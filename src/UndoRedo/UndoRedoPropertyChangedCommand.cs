@@ -45,6 +45,7 @@ namespace Jalmenex.Common.Tools.UndoRedo
                 catch (Exception ex)
                 {
                     JalmenexLogging.LogErrorException(myType, ExtensionsClass.GetCurrentMethodName(), "", ex);
+                    return false;
                 }
             }
 

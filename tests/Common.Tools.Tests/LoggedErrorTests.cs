@@ -19,7 +19,7 @@ namespace Jalmenex.Common.Tools.Tests
             var log = LogCapture.Configure("${level}|${logger}|${event-properties:MethodName}|${message}");
             var command = new UndoRedoPropertyChangedCommand(new Locked(), new PropertyState("Name", "other"));
 
-            Assert.True(command.Execute());
+            Assert.False(command.Execute());
             Assert.Single(log.Logs);
             Assert.StartsWith("Error|" + typeof(UndoRedoPropertyChangedCommand) + "|Execute|", log.Logs[0]);
             Assert.Contains("read only", log.Logs[0]);

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Jalmenex.Common.Tools.Tests
 {
+    [Collection(LogCapture.Name)]
     public class UndoRedoTests
     {
         private int _value;
@@ -95,7 +96,7 @@ namespace Jalmenex.Common.Tools.Tests
         }
 
         [Fact]
-        public void FailedUndoIsNotRedoable()
+        public void FailedUndoStaysUndoableAndIsNotRedoable()
         {
             var manager = new UndoRedoManager(10);
             manager.AddCommand(new UndoRedoActionCommand(() => true, () => false));
@@ -103,7 +104,7 @@ namespace Jalmenex.Common.Tools.Tests
 
             manager.Undo();
             manager.Undo();
-            Assert.False(manager.CanUndo());
+            Assert.True(manager.CanUndo());
             Assert.False(manager.CanRedo());
         }
 
@@ -162,6 +163,29 @@ namespace Jalmenex.Common.Tools.Tests
 
             manager.Redo();
             Assert.Equal("new", item.Name);
+        }
+
+        public class Lockable
+        {
+            private string _name = "new";
+            public bool IsLocked { get; set; }
+            public string Name { get { return _name; } set { if (IsLocked) throw new InvalidOperationException(); _name = value; } }
+        }
+
+        [Fact]
+        public void PropertyCommandThatFailsKeepsItsValueAndStaysUndoable()
+        {
+            var manager = new UndoRedoManager(10);
+            var item = new Lockable { IsLocked = true };
+
+            manager.AddCommand(new UndoRedoPropertyChangedCommand(item, new PropertyState("Name", "old")));
+            manager.Undo();
+            Assert.Equal("new", item.Name);
+            Assert.False(manager.CanRedo());
+
+            item.IsLocked = false;
+            manager.Undo();
+            Assert.Equal("old", item.Name);
         }
 
         public class Flags : IIsUndoIsRedo
