@@ -90,7 +90,7 @@ namespace Jalmenex.Common.Tools.Serialization
         {
             using (MemoryStream memoryStreamOut = new MemoryStream())
             {
-                using (StreamReader reader = new StreamReader((Stream)memoryStreamOut))
+                using (StreamReader reader = new StreamReader(memoryStreamOut))
                 {
                     XmlSerializer serializer = new XmlSerializer(obj.GetType(), extraTypes);
                     var settings = new XmlWriterSettings
@@ -100,7 +100,7 @@ namespace Jalmenex.Common.Tools.Serialization
                         OmitXmlDeclaration = true,
                         Encoding = new UTF8Encoding(false)
                     };
-                    using (var writer = XmlWriter.Create((Stream)memoryStreamOut, settings))
+                    using (var writer = XmlWriter.Create(memoryStreamOut, settings))
                     {
                         serializer.Serialize(writer, obj);
                         memoryStreamOut.Position = 0;
@@ -149,7 +149,7 @@ namespace Jalmenex.Common.Tools.Serialization
             {
                 new DataContractJsonSerializer(obj.GetType(), knownTypes).WriteObject(memoryStreamOut, obj);
                 memoryStreamOut.Position = 0;
-                using (StreamReader reader = new StreamReader((Stream)memoryStreamOut))
+                using (StreamReader reader = new StreamReader(memoryStreamOut))
                 {
                     return reader.ReadToEnd();
                 }
