@@ -159,21 +159,21 @@ namespace Jalmenex.Common.Tools.Logging
         private static string LogException(Type type, LogLevel level, string methodName, string parameters, string message, Exception ex,
             string additionalInfo = "")
         {
-            string fullMesage = MakeMessage(message, ex);
+            string fullMessage = MakeMessage(message, ex);
 
-            Log(type, level, methodName, parameters, fullMesage, additionalInfo);
+            Log(type, level, methodName, parameters, fullMessage, additionalInfo);
 
-            return fullMesage;
+            return fullMessage;
         }
 
         private static string LogException(Type type, LogLevel level, string methodName, string parameters, Exception ex,
             string additionalInfo = "")
         {
-            string fullMesage = MakeMessage(ex);
+            string fullMessage = MakeMessage(ex);
 
-            Log(type, level, methodName, parameters, fullMesage, additionalInfo);
+            Log(type, level, methodName, parameters, fullMessage, additionalInfo);
 
-            return fullMesage;
+            return fullMessage;
         }
 
         #region messages
