@@ -296,11 +296,11 @@ namespace Jalmenex.Common.Tools.WPFControls.WPFMessageBox
             Window owner = null)
         {
             var window = InitializeContainer(caption, owner);
-            var result = new WPFMessageBox(text, type, buttons, image, additionalText, additionalItems, customYesName, customNoName, window);
+            var messageBox = new WPFMessageBox(text, type, buttons, image, additionalText, additionalItems, customYesName, customNoName, window);
             
-            window.Content = result;
+            window.Content = messageBox;
             window.ShowDialog();
-            return result.Result;
+            return messageBox.Result;
         }
 
         [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "string")]  
