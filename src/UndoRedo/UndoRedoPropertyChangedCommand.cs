@@ -26,7 +26,6 @@ namespace Jalmenex.Common.Tools.UndoRedo
 
         public virtual bool Execute()
         {
-            Type myType = GetType();
             PropertyInfo propertyInfo = _container.GetType().GetProperty(_propertyState.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
             if (propertyInfo == null)
@@ -44,7 +43,7 @@ namespace Jalmenex.Common.Tools.UndoRedo
                 }
                 catch (Exception ex)
                 {
-                    JalmenexLogging.LogErrorException(myType, ExtensionsClass.GetCurrentMethodName(), "", ex);
+                    JalmenexLogging.LogErrorException(GetType(), ExtensionsClass.GetCurrentMethodName(), "", ex);
                     return false;
                 }
             }
