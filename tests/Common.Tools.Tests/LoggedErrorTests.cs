@@ -8,16 +8,11 @@ namespace Jalmenex.Common.Tools.Tests
     [Collection(LogCapture.Name)]
     public class LoggedErrorTests
     {
-        public class Locked
-        {
-            public string Name { get { return "locked"; } set { throw new InvalidOperationException("read only"); } }
-        }
-
         [Fact]
         public void PropertyCommandLogsSetterFailureWithMethodName()
         {
             var log = LogCapture.Configure("${level}|${logger}|${event-properties:MethodName}|${message}");
-            var command = new UndoRedoPropertyChangedCommand(new Locked(), new PropertyState("Name", "other"));
+            var command = new UndoRedoPropertyChangedCommand(new UndoRedoTests.Lockable { IsLocked = true }, new PropertyState("Name", "other"));
 
             Assert.False(command.Execute());
             Assert.Single(log.Logs);

@@ -169,7 +169,7 @@ namespace Jalmenex.Common.Tools.Tests
         {
             private string _name = "new";
             public bool IsLocked { get; set; }
-            public string Name { get { return _name; } set { if (IsLocked) throw new InvalidOperationException(); _name = value; } }
+            public string Name { get { return _name; } set { if (IsLocked) throw new InvalidOperationException("read only"); _name = value; } }
         }
 
         [Fact]
